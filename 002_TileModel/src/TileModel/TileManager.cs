@@ -2,7 +2,8 @@ using System;
 using System.IO;
 using System.Net;
 using System.Drawing;
-using NorteTia.Ign.DAO.IGNtilesDataSetTableAdapters;
+using GpSpotMe.Ign.TileModel;
+using GpSpotMe.Ign.DAO.IGNtilesDataSetTableAdapters;
 
 namespace TileModel
 {
@@ -14,7 +15,7 @@ namespace TileModel
         /// <summary>
         /// One shared adapter for all calls, so GetTile is not meant for concurrent use.
         /// </summary>
-        private static IGN25TableAdapter ing25TA = new NorteTia.Ign.DAO.IGNtilesDataSetTableAdapters.IGN25TableAdapter();
+        private static IGN25TableAdapter ing25TA = new GpSpotMe.Ign.DAO.IGNtilesDataSetTableAdapters.IGN25TableAdapter();
 
         //Adquisicion via web de tiles del IGN
         private static string uri = "http://ts0.iberpix.ign.es/tileserver/n=mapa_mtn25;z=30;r=4000;i={0};j={1}.jpg";
@@ -24,7 +25,7 @@ namespace TileModel
             Bitmap imagenBmp = null;
             try
             {
-                NorteTia.Ign.DAO.IGNtilesDataSet.IGN25DataTable tile25 = ing25TA.GetDataByCoord(i, j);
+                GpSpotMe.Ign.DAO.IGNtilesDataSet.IGN25DataTable tile25 = ing25TA.GetDataByCoord(i, j);
                 // No cached row for (i, j): fetch from the tile server and store it so later calls
                 // read the database.
                 if (tile25.Rows.Count == 0)
@@ -38,7 +39,7 @@ namespace TileModel
 
                     imagenBmp = new Bitmap(httpReq.GetResponse().GetResponseStream());
                     //Lo persistimos en SQL Server CE
-                    NorteTia.Ign.DAO.IGNtilesDataSet.IGN25Row row = tile25.NewIGN25Row();
+                    GpSpotMe.Ign.DAO.IGNtilesDataSet.IGN25Row row = tile25.NewIGN25Row();
                     row.COORD_X = i;
                     row.COORD_Y = j;
                     using (MemoryStream ms = new MemoryStream())

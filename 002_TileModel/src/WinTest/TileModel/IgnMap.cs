@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using TileModel;
+using GpSpotMe.Ign.TileModel;
 
 namespace WinTest.TileModel
 {
@@ -19,7 +20,7 @@ namespace WinTest.TileModel
         /// <summary>
         /// Crea un nuevo mapa compuesto de tiles con las coordenadas indicadas en el centro
         /// </summary>
-        public IgnMap(Point utmCoord, int size, int nt)
+        public IgnMap(ITileSource source, Point utmCoord, int size, int nt)
         {
             Point tilesCoord = GeoTrans.Converter.UtmToTile(utmCoord);
             Point newOrigin = new Point();
@@ -82,7 +83,7 @@ namespace WinTest.TileModel
                     for (int j = 0; j < nt; ++j)
                     {
                         // Column i advances X; row j goes down the image, so tile Y decreases.
-                        Tile tileAtI = TileManager.GetTile(newOrigin.X + i, newOrigin.Y - j);
+                        Tile tileAtI = source.GetTile(newOrigin.X + i, newOrigin.Y - j);
                         g.DrawImage(tileAtI.Bmp, i * 256, j * 256);
                     }
                 }
