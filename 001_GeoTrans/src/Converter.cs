@@ -137,10 +137,7 @@ namespace GeoTrans
             tTerm = Math.Tan(latitude);
             tTerm *= tTerm;
 
-            // Prime vertical radius uses the International semi-major axis but the WGS84
-            // eccentricity squared, unlike the arc length which uses International eccentricity
-            // terms.
-            radius = INT_SEMI_MAJOR_AXIS / Math.Sqrt(1 - (WGS84_E2) * Math.Pow(Math.Sin(latitude), 2));
+            radius = INT_SEMI_MAJOR_AXIS / Math.Sqrt(1 - (INT_E2) * Math.Pow(Math.Sin(latitude), 2));
             northing = UTM_SCALE_FACTOR * (arc - arcOrigin + radius * Math.Tan(latitude) * (aTerm2 / 2.0 + 
                         (5.0 - tTerm + 9.0 * cTerm + 4.0 * cTerm * cTerm) * aTerm2 * aTerm2 / 24.0 + 
                         (61.0 - 58.0 * tTerm + tTerm * tTerm + 600 * cTerm - 330.0 * ePrime2) * aTerm2 * aTerm2 * aTerm2 / 720));
@@ -325,7 +322,6 @@ namespace GeoTrans
             {
                 Height = (Z / CT1) + N_Phi1 * (e2 - 1);
             }
-            // At the poles the latitude already set earlier is overwritten with zero here.
             if (!At_Pole)
             {
                 // CT1 holds sin and ST1 cos of the latitude, so this is their ratio; Atan keeps
@@ -334,7 +330,7 @@ namespace GeoTrans
             }
             else
             {
-                Latitude = 0.0;
+                Latitude = Math.Sign(Z) * Math.PI / 2;
             }
         }
 
@@ -430,7 +426,7 @@ namespace GeoTrans
             }
             else
             {
-                Latitude = 0.0;
+                Latitude = Math.Sign(Z) * Math.PI / 2;
             }
         }
 
@@ -448,15 +444,14 @@ namespace GeoTrans
         }
 
         /// <summary>
-        /// Inverse of UtmToPx except that offsets are one less, so a round trip need not return the
-        /// starting point.
+        /// Inverse of UtmToPx: the UTM point at a pixel's corner.
         /// </summary>
         public static Point PxToUtm(Point pxPoint)
         {
             return new Point()
             {
-                X = 4 * pxPoint.X + 108,
-                Y = 4 * pxPoint.Y + 1228
+                X = 4 * pxPoint.X + 109,
+                Y = 4 * pxPoint.Y + 1229
             };
         }
 
