@@ -81,7 +81,7 @@ namespace GpSpotMe.Tests
         [MemberData(nameof(Sources))]
         public void TileIsDownloadedOnceThenReadFromTheDatabase(string source)
         {
-            Sql("DELETE FROM IGN25 WHERE COORD_X = @i OR COORD_Y = @j", 7, 8);
+            Sql("DELETE FROM IGN25 WHERE COORD_X = @i AND COORD_Y = @j", 7, 8);
             int port = FreePort();
             TileServer.TileServer server = new TileServer.TileServer(port);
             server.Start();
@@ -103,7 +103,7 @@ namespace GpSpotMe.Tests
         [MemberData(nameof(Sources))]
         public void UnreachableServerGivesTheErrorTileAndStoresNothing(string source)
         {
-            Sql("DELETE FROM IGN25 WHERE COORD_X = @i OR COORD_Y = @j", 7, 8);
+            Sql("DELETE FROM IGN25 WHERE COORD_X = @i AND COORD_Y = @j", 7, 8);
             WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + FreePort());
             AssertTile(GetTile(source, 7, 8), true);
             Assert.Equal(0, Rows(7, 8));
