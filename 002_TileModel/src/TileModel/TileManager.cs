@@ -37,7 +37,10 @@ namespace TileModel
                     // error tile.
                     httpReq.Timeout = 30000;
 
-                    imagenBmp = new Bitmap(httpReq.GetResponse().GetResponseStream());
+                    using (WebResponse response = httpReq.GetResponse())
+                    {
+                        imagenBmp = new Bitmap(response.GetResponseStream());
+                    }
                     //Lo persistimos en SQL Server CE
                     GpSpotMe.Ign.DAO.IGNtilesDataSet.IGN25Row row = tile25.NewIGN25Row();
                     row.COORD_X = i;
@@ -57,11 +60,8 @@ namespace TileModel
                 else
                 {
                     //Lo obtenemos de la BBDD
-                    using (MemoryStream ms = new MemoryStream(tile25[0].TILE))
-                    {
-                        // Bitmap is built while the stream is still open, inside the using block.
-                        imagenBmp = new Bitmap(ms);
-                    }
+                    // The Bitmap reads its stream for as long as it lives, so the stream stays open.
+                    imagenBmp = new Bitmap(new MemoryStream(tile25[0].TILE));
                 }
             }
             catch (Exception err)
@@ -70,12 +70,13 @@ namespace TileModel
                 imagenBmp = new Bitmap(256, 256);
                 using (Graphics g = Graphics.FromImage(imagenBmp))
                 {
-                    g.FillRectangle(new SolidBrush(Color.Coral), 0, 0, imagenBmp.Width, imagenBmp.Height);
-                    Brush textBrush = new SolidBrush(Color.Red);
+                    g.FillRectangle(Brushes.Coral, 0, 0, imagenBmp.Width, imagenBmp.Height);
+                    Brush textBrush = Brushes.Red;
                     Font textFont = new Font(FontFamily.GenericSansSerif, 8, FontStyle.Regular);
                     // Text is inset one pixel from each edge of the 256-pixel tile.
                     RectangleF textRectangle = new RectangleF(1, 1, 254, 254);
                     g.DrawString(err.Message, textFont, textBrush, textRectangle);
+                    textFont.Dispose();
                 }
             }
             return new Tile(i, j, imagenBmp);

@@ -72,12 +72,13 @@ namespace GpSpotMe.Ign.TileModel
 
                 using (Graphics graph = Graphics.FromImage(bmp))
                 {
-                    graph.FillRectangle(new SolidBrush(Color.Coral), 0, 0, bmp.Width, bmp.Height);
+                    graph.FillRectangle(Brushes.Coral, 0, 0, bmp.Width, bmp.Height);
 
-                    Brush mybrush = new SolidBrush(Color.Red);
+                    Brush mybrush = Brushes.Red;
                     Font myfont = new Font(System.Drawing.FontFamily.GenericSansSerif, 8, FontStyle.Regular);
                     RectangleF textlocation = new RectangleF(1, 1, 254, 254);
                     graph.DrawString(e.Message, myfont, mybrush, textlocation);
+                    myfont.Dispose();
                 }
                 til = new Tile(i, j, bmp);
 
@@ -138,11 +139,9 @@ namespace GpSpotMe.Ign.TileModel
                                 // the i and j arguments.
                                 byte[] imageAsBytes = (Byte[])drd["TILE"];
 
-                                Bitmap bmp = null;
-                                using (MemoryStream ms = new MemoryStream(imageAsBytes))
-                                {
-                                    bmp = new Bitmap(ms);
-                                }
+                                // The Bitmap reads its stream for as long as it lives, so the
+                                // stream stays open.
+                                Bitmap bmp = new Bitmap(new MemoryStream(imageAsBytes));
                                 return new Tile(i, j, bmp);
                             }
                             else

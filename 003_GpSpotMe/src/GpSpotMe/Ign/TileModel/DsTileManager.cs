@@ -36,9 +36,10 @@ namespace GpSpotMe.Ign.TileModel
                     HttpWebRequest myHttpWebRequest = (HttpWebRequest)HttpWebRequest.Create(url.AbsoluteUri);
                     myHttpWebRequest.Timeout = 30000;
 
-                    // The response and its stream are not closed here; the bitmap decodes from the
-                    // live stream.
-                    bmp = new Bitmap(myHttpWebRequest.GetResponse().GetResponseStream());
+                    using (WebResponse response = myHttpWebRequest.GetResponse())
+                    {
+                        bmp = new Bitmap(response.GetResponseStream());
+                    }
 
                     GpSpotMe.Ign.DAO.IGNtilesDataSet.IGN25Row newIGNrow = dt.NewIGN25Row();
                     newIGNrow.COORD_X = i;
@@ -62,12 +63,8 @@ namespace GpSpotMe.Ign.TileModel
                 }
                 else
                 {
-                    // The stream is disposed right after the Bitmap is built, so the bitmap must
-                    // not need it afterwards.
-                    using (MemoryStream ms = new MemoryStream(dt[0].TILE))
-                    {
-                        bmp = new Bitmap(ms);
-                    }
+                    // The Bitmap reads its stream for as long as it lives, so the stream stays open.
+                    bmp = new Bitmap(new MemoryStream(dt[0].TILE));
                 }
             }
             catch (Exception e)
@@ -78,12 +75,13 @@ namespace GpSpotMe.Ign.TileModel
 
                 using (Graphics graph = Graphics.FromImage(bmp))
                 {
-                    graph.FillRectangle(new SolidBrush(Color.Coral), 0, 0, bmp.Width, bmp.Height);
+                    graph.FillRectangle(Brushes.Coral, 0, 0, bmp.Width, bmp.Height);
 
-                    Brush mybrush = new SolidBrush(Color.Red);
+                    Brush mybrush = Brushes.Red;
                     Font myfont = new Font(System.Drawing.FontFamily.GenericSansSerif, 8, FontStyle.Regular);
                     RectangleF textlocation = new RectangleF(1, 1, 254, 254);
                     graph.DrawString(e.Message, myfont, mybrush, textlocation);
+                    myfont.Dispose();
                 }
             }
             return new Tile(i, j, bmp);
