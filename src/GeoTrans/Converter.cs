@@ -125,8 +125,8 @@ namespace GeoTrans
 
             
             arc =  INT_SEMI_MAJOR_AXIS * m_calc(latitude);
-            // With the origin latitude at zero, m_calc(0) is zero, so this term is always zero.
-            arcOrigin =  INT_SEMI_MAJOR_AXIS * m_calc(0);
+            // With the origin latitude at zero, this term is always zero.
+            arcOrigin =  INT_SEMI_MAJOR_AXIS * m_calc(UTM_LATITUDE_OF_ORIGIN);
             // The origin constant is 3 degrees in radians, the centre of the reduced 0-6 degree
             // band, so aTerm is the offset from the zone's central meridian scaled by
             // cos(latitude).
@@ -253,7 +253,7 @@ namespace GeoTrans
             const double a = INT_SEMI_MAJOR_AXIS;
             double b = INT_SEMI_MINOR_AXIS;
 
-            const double isbet = INT_EP2;
+            const double ep2 = INT_EP2;
             const double e2 = INT_E2;
 
             //End Local Variables 
@@ -301,7 +301,7 @@ namespace GeoTrans
             CT = ZK / RK;
             ST = P / RK;
             RN = CT * CT * CT;
-            RX = Z + b * isbet * RN;
+            RX = Z + b * ep2 * RN;
             RY = P - a * e2 * ST * ST * ST;
             RK_RN = Math.Sqrt(RX * RX + RY * RY);
             CT1 = RX / RK_RN;
@@ -358,7 +358,7 @@ namespace GeoTrans
             //End Local Variables 
 
             double b = dt.Ellipsoid.SemiMinorAxis;
-            double isbet = dt.Ellipsoid.Ep2;
+            double ep2 = dt.Ellipsoid.Ep2;
 
             At_Pole = false;
             if (X != 0.0)
@@ -402,7 +402,7 @@ namespace GeoTrans
             CT = ZK / RK;
             ST = P / RK;
             RN = CT * CT * CT;
-            RX = Z + b * isbet * RN;
+            RX = Z + b * ep2 * RN;
             RY = P - dt.Ellipsoid.SemiMajorAxis * dt.Ellipsoid.E2 * ST * ST * ST;
             RK_RN = Math.Sqrt(RX * RX + RY * RY);
             CT1 = RX / RK_RN;
