@@ -88,12 +88,12 @@ namespace WinTest.TileModel
                     }
                 }
                 //Marcamos
-                Point markerUtm = GeoTrans.Converter.UtmToPx(utmCoord);
-                Point originUtm = GeoTrans.Converter.TileToPx(newOrigin);
+                Point markerPx = GeoTrans.Converter.UtmToPx(utmCoord);
+                Point originPx = GeoTrans.Converter.TileToPx(newOrigin);
                 // Marker offset is relative to the top-left tile's pixel origin, with Y flipped
                 // for screen rows.
-                int xMarker = markerUtm.X - originUtm.X;
-                int yMarker = originUtm.Y - markerUtm.Y;
+                int xMarker = markerPx.X - originPx.X;
+                int yMarker = originPx.Y - markerPx.Y;
                 Pen markerPen = new Pen(Color.Blue, 2);
                 g.DrawEllipse(markerPen, xMarker - 4, yMarker - 4, 8, 8);
                 markerPen.Width = 1;
